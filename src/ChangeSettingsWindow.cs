@@ -162,15 +162,20 @@ namespace PelneDor
             }
         }
 
+        private void btnWebserver_Click(object sender, EventArgs e)
+        {
+            openWebserver(_calvetoSwitch.IpAddr);
+        }
+
         /// <summary>
         /// Any failure to start the browser is reported as one generic error.
         /// </summary>
-        private void btnWebserver_Click(object sender, EventArgs e)
+        internal static void openWebserver(string ipAddr)
         {
             try
             {
                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
-                { FileName = "http://" + _calvetoSwitch.IpAddr, UseShellExecute = true });
+                { FileName = "http://" + ipAddr, UseShellExecute = true });
             }
             catch
             {
@@ -403,7 +408,6 @@ namespace PelneDor
             this.lblSecurity.AutoSize = true;
             this.lblSecurity.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Bold);
             this.lblSecurity.ForeColor = System.Drawing.Color.Red;
-            this.lblSecurity.LiveSetting = System.Windows.Forms.Automation.AutomationLiveSetting.Polite;
             this.lblSecurity.Location = new System.Drawing.Point(4, 438);
             this.lblSecurity.Name = "lblSecurity";
             this.lblSecurity.RightToLeft = System.Windows.Forms.RightToLeft.No;

@@ -140,7 +140,7 @@ namespace PelneDor
 			return !addresses.Exists(x => x.ToString() == testAddress);
 		}
 
-		public static IPAddress ParseDecimal(string ipText)
+		public static IPAddress ParseDecimal(this string ipText)
 		{
 			// Uses this expression to filter
 			// leading 0's from IPv4 segments

@@ -153,6 +153,14 @@ namespace PelneDor
             calritoSerial = calvetoData.Skip(288).Take(4).ToArray();
             setUseDhcp(calvetoData);
             setFirmwareType(calvetoData);
+
+            // The values to send start as the switch's own, so a request changes only what is set.
+            NewHostName = HostName;
+            NewIpAddr = IpAddr;
+            NewSubnetMask = SubnetMask;
+            NewDefGatewayAddr = DefGatewayAddr;
+            NewMaintenanceIpAddr = MaintenanceIpAddr;
+            NewUseDhcp = UseDhcpCode;
         }
 
 
@@ -408,8 +416,8 @@ namespace PelneDor
             string toolTipMsg = string.Empty;
             row.DefaultCellStyle.BackColor = Color.White;
 
-            // SameSubnet is only ever set to true here and never reset. Once a match is found, it
-            // stays true on later redraws.
+            // SameSubnet is worked out anew on every redraw, so a changed IP is judged again.
+            SameSubnet = false;
             foreach (Adapter adapter in Adapters)
             {
                 if (adapter.IsInSameSubnet(IpAddr, SubnetMask))
