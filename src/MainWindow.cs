@@ -169,11 +169,13 @@ namespace PelneDor
         }
 
         /// <summary>
-        /// Shows the row's menu on a right click: Mono's DataGridView does not show a row's
-        /// ContextMenuStrip by itself.
+        /// Hides the row's tooltip, so that it does not stay over the settings window or the row
+        /// menu, then shows the row's menu on a right click: Mono's DataGridView does not show a
+        /// row's ContextMenuStrip by itself.
         /// </summary>
         private void dgvSwitches_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
+            toolTipRow.Hide(dgvSwitches);
             if (e.Button == MouseButtons.Right && e.RowIndex >= 0)
             {
                 dgvSwitches.Rows[e.RowIndex].ContextMenuStrip.Show(Cursor.Position);
