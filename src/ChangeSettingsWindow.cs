@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -184,8 +185,8 @@ namespace PelneDor
         }
 
         /// <summary>
-        /// Only the IP field is checked here. The gateway is rechecked against a new IP only when
-        /// the gateway or the subnet mask changes.
+        /// Checks the IP field, then the gateway again, since a new IP can leave the gateway
+        /// outside its subnet.
         /// </summary>
         private void txtIpAddr_TextChanged(object sender, EventArgs e)
         {
@@ -194,6 +195,8 @@ namespace PelneDor
 
             var ipIsFree = IPAddressExtensions.IsIpAvailable(_ips, txtIpAddr.Text);
             lblIpAddrCollision.Visible = !ipIsFree;
+
+            txtDefGateway_TextChanged(sender, e);
 
             checkSetIpEnabled();
         }
@@ -316,14 +319,15 @@ namespace PelneDor
             }
 
             // An address needs exactly four dot-separated parts, each parsing as a byte (0–255).
-            // "1.2.3" and "1..2.3" are rejected.
+            // "1.2.3" and "1..2.3" are rejected. Each part is plain digits with no leading zero,
+            // since IPAddress.Parse reads "010" as octal and throws on "08", spaces or signs.
             string[] splitValues = ipString.Split('.');
             if (splitValues.Length != 4)
             {
                 return false;
             }
 
-            return splitValues.All(r => byte.TryParse(r, out var tempForParsing));
+            return splitValues.All(r => byte.TryParse(r, NumberStyles.None, CultureInfo.InvariantCulture, out var tempForParsing) && (r.Length == 1 || r[0] != '0'));
         }
 
         private bool ValidateSubnetMask(string subnetMask)

@@ -315,13 +315,14 @@ namespace PelneDor
 
         /// <summary>
         /// Takes the last two characters before the NUL as a hex number. 1 to 26 map to the letters
-        /// A to Z, so "03" gives "C"; "1B" (27) stays "27". Fewer than two characters gives "0".
+        /// A to Z, so "03" gives "C"; "1B" (27) stays "27". Fewer than two characters, or no NUL,
+        /// gives "0".
         /// </summary>
         private string getHwVersion(string data, int delimiter)
         {
             string hwVersion = string.Empty;
             int letter = 0;
-            string ltr = data.Substring(0, delimiter);
+            string ltr = data.Substring(0, Math.Max(delimiter, 0));
             if (ltr.Length >= 2)
             {
                 ltr = ltr.Substring(ltr.Length - 2);
@@ -473,6 +474,7 @@ namespace PelneDor
             cms.Items.Add(cmsiCopy);
             var cmsiWebserver = new ToolStripMenuItem { Text = "Open webserver", Name = "webserver" };
             cms.Items.Add(cmsiWebserver);
+            row.ContextMenuStrip?.Dispose();
             row.ContextMenuStrip = cms;
 
             foreach (DataGridViewCell cell in row.Cells)
@@ -686,9 +688,9 @@ namespace PelneDor
         }
 
         /// <summary>
-        /// Sends the request through every adapter at once and takes the answer from whichever task
-        /// finishes first. If IpAddr does not parse, nothing is sent and 454 zero bytes are
-        /// returned.
+        /// Sends the request through every adapter at once and takes the first answer that is not
+        /// all zeros, so a quick failure on one adapter does not hide a reply on another. If IpAddr
+        /// does not parse, no adapter answers or there are no adapters, 454 zero bytes are returned.
         /// </summary>
         public byte[] sendCommandOld()
         {
@@ -702,12 +704,18 @@ namespace PelneDor
                 {
                     var sendBytes = convertToByteArray();
                     // Each task writes to the slot matching its adapter's position, so answers
-                    // lines up with tasks for WaitAny.
+                    // lines up with tasks.
                     var task = Task.Run(() => { answers[Adapters.IndexOf(adapter)] = sendCommandOld(adapter.ipAddresses.ElementAt(0), sendBytes); });
                     tasks.Add(task);
                 }
-                int taskIndex = Task.WaitAny(tasks.ToArray());
-                responseBytes = answers[taskIndex];
+                List<Task> pending = new List<Task>(tasks);
+                while (pending.Count > 0 && responseBytes.All(b => b == 0))
+                {
+                    Task finished = pending[Task.WaitAny(pending.ToArray())];
+                    pending.Remove(finished);
+                    // A task that failed before sending leaves its slot null.
+                    responseBytes = answers[tasks.IndexOf(finished)] ?? responseBytes;
+                }
             }
             return responseBytes;
         }

@@ -33,10 +33,16 @@ namespace PelneDor.Tests
 
                 mask.Text = "255.0.255.0";
                 Assert.False(setIpSettings.Enabled);
+                // IPAddress.Parse refuses the space: the check must not throw
+                mask.Text = "255.255.255.0 ";
+                Assert.False(setIpSettings.Enabled);
                 mask.Text = "255.255.255.0";
                 Assert.True(setIpSettings.Enabled);
 
                 gateway.Text = "10.1.3.1";
+                Assert.False(setIpSettings.Enabled);
+                // a leading zero would be read as octal, 10.1.2.8
+                gateway.Text = "10.1.2.010";
                 Assert.False(setIpSettings.Enabled);
                 gateway.Text = "0.0.0.0";
                 Assert.True(setIpSettings.Enabled);

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
 using Xunit;
 
 namespace PelneDor.Tests
@@ -73,6 +75,22 @@ namespace PelneDor.Tests
             List<string> boxes = Ui.CloseMessageBoxes(calveto.configureDeviceRequest);
 
             Assert.Equal(new[] { "Error" }, boxes);
+            Assert.False(calveto.ResponseReceived);
+        }
+
+        [Fact]
+        public void AnAdapterThatFailsHidesNoReply()
+        {
+            CalvetoSwitch calveto = search("02:00:00:00:00:04");
+            calveto.CheckPassword = true;
+            // it fails at once, long before the loopback adapter's reply
+            calveto.Adapters.Insert(0, new Constants.Adapter(NetworkInterface.GetAllNetworkInterfaces()[0]) { ipAddresses = new List<IPAddress>() });
+
+            Assert.Empty(Ui.CloseMessageBoxes(calveto.configureDeviceRequest));
+            Assert.True(calveto.ResponseReceived);
+
+            calveto.Adapters.Clear();
+            Assert.Equal(new[] { "Error" }, Ui.CloseMessageBoxes(calveto.configureDeviceRequest));
             Assert.False(calveto.ResponseReceived);
         }
     }
