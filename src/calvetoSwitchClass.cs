@@ -144,12 +144,12 @@ namespace PelneDor
             FirmwareVers = Encoding.ASCII.GetString(calvetoData, 292, 80).TrimEnd('\0');
             // One 80-byte field holds the hardware text, a NUL, then the serial text. Both values
             // are split at the first NUL.
-            string hwDeivchrDevNo = Encoding.ASCII.GetString(calvetoData, 372, 80);
-            int delimiterPosition = hwDeivchrDevNo.IndexOf('\0');
-            HardwareVers = getHwVersion(hwDeivchrDevNo, delimiterPosition);
+            string hwVersAndSerialDevNo = Encoding.ASCII.GetString(calvetoData, 372, 80);
+            int delimiterPosition = hwVersAndSerialDevNo.IndexOf('\0');
+            HardwareVers = getHwVersion(hwVersAndSerialDevNo, delimiterPosition);
             // If the field holds no NUL, delimiterPosition is -1 and the whole field becomes the
             // serial after "SX".
-            SerialDevNo = "SX" + hwDeivchrDevNo.Substring(delimiterPosition + 1).TrimEnd('\0');
+            SerialDevNo = "SX" + hwVersAndSerialDevNo.Substring(delimiterPosition + 1).TrimEnd('\0');
             calritoSerial = calvetoData.Skip(288).Take(4).ToArray();
             setUseDhcp(calvetoData);
             setFirmwareType(calvetoData);
@@ -586,9 +586,9 @@ namespace PelneDor
                 TransmissionErrors += "\n - Firmware version";
             }
 
-            string hwDeivchrDevNo = Encoding.ASCII.GetString(receivedBytes, 372, 80);
-            int delimiterPosition = hwDeivchrDevNo.IndexOf('\0');
-            if (HardwareVers != getHwVersion(hwDeivchrDevNo, delimiterPosition))
+            string hwVersAndSerialDevNo = Encoding.ASCII.GetString(receivedBytes, 372, 80);
+            int delimiterPosition = hwVersAndSerialDevNo.IndexOf('\0');
+            if (HardwareVers != getHwVersion(hwVersAndSerialDevNo, delimiterPosition))
             {
                 TransmissionErrors += "\n - Hardware version";
             }
