@@ -499,47 +499,47 @@ namespace PelneDor
             //Copy Service
             Array.Copy(ConfigureRequest.ServiceBytes, 0, configBytes, 6, 2);
             //Copy DeviceType
-            byte[] deviceTypeBytes = BitConverter.GetBytes(DeviceTypeNo);
+            byte[] fieldBytes = BitConverter.GetBytes(DeviceTypeNo);
             for (int i = 0; i < 2; i++)
-                configBytes[8 + i] = deviceTypeBytes[i];
+                configBytes[8 + i] = fieldBytes[i];
             //Copy MAC-Address
-            string[] macStrings = MacAddr.Split(':');
+            string[] fieldParts = MacAddr.Split(':');
             // MacAddr must hold six colon-separated hex pairs, as the constructor produces.
             for (int i = 0; i < 6; i++)
-                configBytes[10 + i] = Convert.ToByte(macStrings[i], 16);
+                configBytes[10 + i] = Convert.ToByte(fieldParts[i], 16);
             //Copy Hostname
-            deviceTypeBytes = System.Text.Encoding.ASCII.GetBytes(NewHostName);
-            Array.Copy(deviceTypeBytes, 0, configBytes, 16, deviceTypeBytes.Length);
+            fieldBytes = System.Text.Encoding.ASCII.GetBytes(NewHostName);
+            Array.Copy(fieldBytes, 0, configBytes, 16, fieldBytes.Length);
             //Copy IP-Adress
-            macStrings = NewIpAddr.Split('.');
+            fieldParts = NewIpAddr.Split('.');
             // The New* addresses must be four dot-separated decimal octets from 0 to 255. Anything
             // else throws from Split indexing or Convert.ToByte.
             for (int i = 0; i < 4; i++)
-                configBytes[272 + i] = Convert.ToByte(macStrings[i]);
+                configBytes[272 + i] = Convert.ToByte(fieldParts[i]);
             //Copy Subnet mask
-            macStrings = NewSubnetMask.Split('.');
+            fieldParts = NewSubnetMask.Split('.');
             for (int i = 0; i < 4; i++)
-                configBytes[276 + i] = Convert.ToByte(macStrings[i]);
+                configBytes[276 + i] = Convert.ToByte(fieldParts[i]);
             //Copy Default Gateway
-            macStrings = NewDefGatewayAddr.Split('.');
+            fieldParts = NewDefGatewayAddr.Split('.');
             for (int i = 0; i < 4; i++)
-                configBytes[280 + i] = Convert.ToByte(macStrings[i]);
+                configBytes[280 + i] = Convert.ToByte(fieldParts[i]);
             //Copy Maintenance IP
-            macStrings = NewMaintenanceIpAddr.Split('.');
+            fieldParts = NewMaintenanceIpAddr.Split('.');
             for (int i = 0; i < 4; i++)
-                configBytes[284 + i] = Convert.ToByte(macStrings[i]);
+                configBytes[284 + i] = Convert.ToByte(fieldParts[i]);
 
             //Copy Serial Device Number
-            deviceTypeBytes = calritoSerial;
+            fieldBytes = calritoSerial;
             for (int i = 0; i < 4; i++)
-                configBytes[288 + i] = deviceTypeBytes[i];
+                configBytes[288 + i] = fieldBytes[i];
 
             //Copy Loginname
-            deviceTypeBytes = System.Text.Encoding.ASCII.GetBytes(LoginName);
-            Array.Copy(deviceTypeBytes, 0, configBytes, 292, deviceTypeBytes.Length);
+            fieldBytes = System.Text.Encoding.ASCII.GetBytes(LoginName);
+            Array.Copy(fieldBytes, 0, configBytes, 292, fieldBytes.Length);
             //Copy Password
-            deviceTypeBytes = Encoding.ASCII.GetBytes(Password);
-            Array.Copy(deviceTypeBytes, 0, configBytes, 420, deviceTypeBytes.Length);
+            fieldBytes = Encoding.ASCII.GetBytes(Password);
+            Array.Copy(fieldBytes, 0, configBytes, 420, fieldBytes.Length);
 
             // The DHCP flag is the last byte but one. Byte 549 stays zero.
             if (NewUseDhcp == false)
