@@ -327,7 +327,7 @@ namespace PelneDor
                 return false;
             }
 
-            return splitValues.All(r => byte.TryParse(r, NumberStyles.None, CultureInfo.InvariantCulture, out var tempForParsing) && (r.Length == 1 || r[0] != '0'));
+            return splitValues.All(r => byte.TryParse(r, NumberStyles.None, CultureInfo.InvariantCulture, out _) && (r.Length == 1 || r[0] != '0'));
         }
 
         private bool ValidateSubnetMask(string subnetMask)

@@ -530,9 +530,8 @@ namespace PelneDor
                 configBytes[284 + i] = Convert.ToByte(fieldParts[i]);
 
             //Copy Serial Device Number
-            fieldBytes = calritoSerial;
             for (int i = 0; i < 4; i++)
-                configBytes[288 + i] = fieldBytes[i];
+                configBytes[288 + i] = calritoSerial[i];
 
             //Copy Loginname
             fieldBytes = System.Text.Encoding.ASCII.GetBytes(LoginName);
@@ -698,7 +697,7 @@ namespace PelneDor
             byte[] responseBytes = new byte[454];
             List<Task> tasks = new List<Task>();
 
-            if (IPAddress.TryParse(IpAddr, out var calveto))
+            if (IPAddress.TryParse(IpAddr, out _))
             {
                 foreach (var adapter in Adapters)
                 {
