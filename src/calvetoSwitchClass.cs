@@ -396,7 +396,7 @@ namespace PelneDor
         {
             // Shows the 1-based position, right-aligned to width 3 (index 4 becomes "  5").
             string indexCol = string.Format("{0}", Index + 1).PadLeft(3);
-            object[] ar = new object[]
+            object[] rowValues = new object[]
             {
                     indexCol,
                     SerialDevNo,
@@ -411,7 +411,7 @@ namespace PelneDor
                     HardwareVers,
                     FirmwareType,
             };
-            row.SetValues(ar);
+            row.SetValues(rowValues);
             row.Height = 30;
 
             string toolTipMsg = string.Empty;
